@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IFightable
+{
+    bool GetDamage(int damage);
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ZoneController : MonoBehaviour
+{
+
+    // Start is called before the first frame update
+    private void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    private void Update()
+    {
+        
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+    }
+
+    private void NotifyGuardian(GameObject enemy)
+    {
+        Guardian[] fooObjects;
+        fooObjects = FindObjectsOfType<Guardian>();
+        foreach (var item in fooObjects)
+        {
+            item.GetInfoAboutThreat(enemy);
+        }
+    }
+}
