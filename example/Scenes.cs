@@ -198,7 +198,7 @@ public static class Scenes
         var body = Make(name, Make(name + "Root", prefabs).transform, layer: Underground, types: typeof(Animator));
         var keeper = Hidden(Make("FoodKeeper", body.transform, types: typeof(SpriteRenderer)));
         keeper.AddComponent<FoodKeeper>().sprites = new[] { new Sprite("Red_mushroom_part"), new Sprite("Brown_mushroom_part"), new Sprite("Crab_part") };
-        var ant = Collider<T>(body, 1f);
+        var ant = Collider<T>(body, 1.5f);
         ant.floatingText = floatingText;
         return ant;
     }

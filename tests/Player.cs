@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Object = UnityEngine.Object;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,7 @@ static class Player
     public static string NewGame()
     {
         Host.Start();
+        UnityEngine.Random.InitState(7);
         return Run("press MainMenu NewGame", "wait 0.02");
     }
 
@@ -32,4 +34,25 @@ static class Player
     public static int Count<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Length;
     public static string Text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
     public static bool Shown(string name) => GameObject.Find(name) != null;
+}
+
+static class Colony
+{
+    // Runs frames until the condition holds; false if it didn't within the given seconds.
+    public static bool WaitUntil(System.Func<bool> condition, float seconds)
+    {
+        for (int frame = 0; frame < seconds / Time.frame; frame++)
+        {
+            if (condition()) return true;
+            Player.Run("wait 0.02");
+        }
+        return condition();
+    }
+
+    // Food appears where the game's own generator would put it.
+    public static Food DropFood(Vector3 at)
+    {
+        var session = Player.Find<MainSession>();
+        return Object.Instantiate(session.foodList[0], new Vector3(at.x, at.y, -2), Quaternion.identity, session.foodParent).GetComponent<Food>();
+    }
 }

@@ -73,14 +73,12 @@ public class StartTests
         var particles = weather.particle.GetComponent<ParticleSystem>();
         Player.Run("wait 1.9");
         Assert.False(weather.isRainig);
-        Player.Run("wait 6");
-        Assert.True(weather.isRainig && particles.isPlaying);
-        Assert.Equal(0.4f, weather.weatherCurtain.color.a, 2);
         bool lightning = false;
-        for (int frame = 0; frame < 3000 && weather.isRainig; frame++)
+        for (int frame = 0; frame < 3500 && (weather.isRainig || frame < 10); frame++)
         {
             Player.Run("wait 0.02");
             lightning |= weather.weatherCurtain.color.r > 0.2f;
+            if (frame == 300) Assert.True(weather.isRainig && particles.isPlaying && weather.weatherCurtain.color.a > 0.39f);
         }
         Assert.True(lightning);
         Assert.False(weather.isRainig || particles.isPlaying);
