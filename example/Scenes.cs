@@ -148,7 +148,7 @@ public static class Scenes
         Collider<Anthill>(anthill, 5f).floatingText = floatingText;
         for (int id = 0; id < 2; id++)
         {
-            var home = Make("EnemyBase", null, id == 0 ? -25 : 25, id == 0 ? 15 : -15, 0, Surface).AddComponent<EnemyBase>();
+            var home = Make("EnemyBase", null, id == 0 ? -16 : 16, id == 0 ? 10 : -10, 0, Surface).AddComponent<EnemyBase>();
             home.spawnId = id;
             home.maxCount = 3;
             home.enemy = Root(spider);

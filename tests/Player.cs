@@ -34,6 +34,7 @@ static class Player
     public static int Count<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Length;
     public static string Text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
     public static bool Shown(string name) => GameObject.Find(name) != null;
+    public static float Flat(Vector3 a, Vector3 b) => Vector3.Distance(new Vector3(a.x, a.y), new Vector3(b.x, b.y));
 }
 
 static class Colony
@@ -55,4 +56,20 @@ static class Colony
         var session = Player.Find<MainSession>();
         return Object.Instantiate(session.foodList[0], new Vector3(at.x, at.y, -2), Quaternion.identity, session.foodParent).GetComponent<Food>();
     }
+}
+
+static class Enemies
+{
+    // An enemy comes out where the game's own spawners would let it out.
+    public static T LetOut<T>(Vector3 at, int spawnId = 0) where T : BasicEnemy
+    {
+        var home = Object.FindObjectsOfType<EnemyBase>().First(b => b.spawnId == spawnId);
+        var environment = Player.Find<Environment>();
+        GameObject prefab = typeof(T) == typeof(Crab) ? environment.crab : typeof(T) == typeof(StrongSpider) ? home.strongEnemy : home.enemy;
+        if (typeof(T) == typeof(Crab)) environment.AddCrab(); else home.AddSpider();
+        return Object.Instantiate(prefab, at, Quaternion.identity, typeof(T) == typeof(Crab) ? environment.transform : home.transform).GetComponentInChildren<T>();
+    }
+
+    public static HealthBar Bar(Component creature) =>
+        Resources.FindObjectsOfTypeAll<HealthBar>().FirstOrDefault(b => b.objectToFollow == creature.transform);
 }

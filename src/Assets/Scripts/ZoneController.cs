@@ -18,6 +18,7 @@ public class ZoneController : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
+        if (collision.tag == "Enemy") NotifyGuardian(collision.gameObject);
     }
 
     private void NotifyGuardian(GameObject enemy)
