@@ -47,8 +47,8 @@ public class Host
                 break;
             case "pinch":
                 float d = Number(words[1]) / 2;
-                Input.SetTouches(new Touch { position = new Vector2(540 - d, 360), deltaPosition = new Vector2(-d, 0) },
-                                 new Touch { position = new Vector2(740 + d, 360), deltaPosition = new Vector2(d, 0) });
+                Input.SetTouches(new Touch { position = new Vector2(40 - d, 360), deltaPosition = new Vector2(-d, 0) },
+                                 new Touch { position = new Vector2(1240 + d, 360), deltaPosition = new Vector2(d, 0) });
                 Engine.RunFrame();
                 break;
             case "pause":

@@ -4,7 +4,7 @@ public static class TextManager
 {
     public static string GetText(string key)
     {
-        return string.Empty;
+        return GetAntInformation(key) ?? string.Empty;
     }
 
     public static string GetAntInformation(string ant)
