@@ -117,6 +117,7 @@ public static class Scenes
         underworld.sprite = new Sprite("Underworld", new Rect(4, 8, 32, 22));
         underworld.size = new Vector2(32, 22);
 
+        Make("Stock", under.transform, -2, 2, 20, Underground).AddComponent<Stock>();
         var curtain = Hidden(Make("Curtain", canvas.transform, types: typeof(Image)));
         var shop = Collider<Shop>(Make("Shop", under.transform, 6, 8, 20, Underground), 1f);
         shop.ShopUI = Hidden(Make("ShopUI", canvas.transform));
@@ -134,7 +135,6 @@ public static class Scenes
         Make("Info", shop.antInfo.transform).AddComponent<Text>();
         shop.curtain = curtain;
 
-        Make("Stock", under.transform, -2, 2, 20, Underground).AddComponent<Stock>();
         var environment = Make("Environment").AddComponent<Environment>();
         environment.crab = Root(crab);
         environment.spider = Root(spider);

@@ -105,9 +105,10 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += Time.unscaledDeltaTime;
             frameCount++;
-            foreach (var m in Live()) if (!m.started && m.enabled) { m.started = true; Send(m, "Start"); }
+            for (var fresh = Unstarted(); fresh.Count > 0; fresh = Unstarted())
+                foreach (var m in fresh) { m.started = true; Send(m, "Start"); }
             for (fixedTime += Time.deltaTime; fixedTime >= Time.frame - 1e-6f; fixedTime -= Time.frame)
-                foreach (var m in Live()) if (m.enabled) Send(m, "FixedUpdate");
+                foreach (var m in Live()) if (m.enabled && m.started) Send(m, "FixedUpdate");
             Physics2D.Step();
             foreach (var m in Live()) if (m.enabled && m.started) Send(m, "Update");
             foreach (var c in coroutines.ToList())
@@ -116,6 +117,8 @@ namespace UnityEngine
                 if (d.at <= Time.time) { doomed.Remove(d); Kill(d.obj); }
             Input.Clear();
         }
+
+        static List<MonoBehaviour> Unstarted() => Live().Where(m => !m.started && m.enabled).ToList();
 
         static List<MonoBehaviour> Live() => behaviours.Where(m => m && m.gameObject.activeInHierarchy).ToList();
 

@@ -21,7 +21,7 @@ namespace UnityEngine
 
         static IEnumerable<FieldInfo> Fields(Type type) =>
             type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly);
+                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly);
 
         static Type Element(Type type) => type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
 

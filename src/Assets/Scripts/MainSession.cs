@@ -326,11 +326,11 @@ public class MainSession : MonoBehaviour
                 GameObject w = Instantiate(environment.undegroundWorker, new Vector3(-3, -3, 20.1f), Quaternion.identity, shop.transform.parent);
                 shop.GetComponent<Shop>().AddUndegroundWorker(w.GetComponentInChildren<UnderGroundWorker>());
             }
+            stock.SetFood(jsonLoad.foodCount);
             foreach(var ant in jsonLoad.antOrder)
             {
                 shop.GetComponent<Shop>().createWorker(ant);
             }
-            stock.SetFood(jsonLoad.foodCount);
             foreach(var food in jsonLoad.food)
             {
                 GameObject f = Instantiate(FindFoodInList(food.name), food.positin, Quaternion.identity, foodParent);
