@@ -37,6 +37,22 @@ public class EnemyTests
     }
 
     [Fact]
+    public void WorkerAttacksASpiderItMeetsAndDiesOfItsBites()
+    {
+        Player.NewGame();
+        Player.Run("press Shop createWorker Black");
+        Assert.True(Colony.WaitUntil(() => Player.Count<Worker>() == 1 && !Player.Find<Worker>().isUnderGround && !Player.Find<WeatherController>().isRainig, 90));
+        var worker = Player.Find<Worker>();
+        var spider = Enemies.LetOut<Spider>(worker.transform.position + new Vector3(2.5f, 0));
+        Assert.True(Colony.WaitUntil(() => worker.health is > 0 and < 34, 10));
+        Assert.True(spider.health < 66);
+        Assert.True(Colony.WaitUntil(() => worker == null, 30));
+        Assert.Equal("0", Player.Text("AntCount"));
+        Assert.True(Enemies.Bar(worker) == null);
+        Assert.True(spider.health > 0);
+    }
+
+    [Fact]
     public void SpiderLeavesItsBaseWandersAndHidesFromTheRain()
     {
         Player.NewGame();

@@ -71,5 +71,5 @@ static class Enemies
     }
 
     public static HealthBar Bar(Component creature) =>
-        Resources.FindObjectsOfTypeAll<HealthBar>().FirstOrDefault(b => b.objectToFollow == creature.transform);
+        Resources.FindObjectsOfTypeAll<HealthBar>().FirstOrDefault(b => ReferenceEquals(b.objectToFollow, creature.transform));
 }
