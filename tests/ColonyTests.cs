@@ -71,9 +71,9 @@ public class ColonyTests
         var anthill = Player.Find<Anthill>().transform.position;
         var stock = Player.Find<Stock>();
         Assert.True(Colony.WaitUntil(() => !scout.isUnderGround && Vector3.Distance(scout.transform.position, anthill) < 12, 60));
-        Colony.DropFood(scout.transform.position);
+        var near = Colony.DropFood(scout.transform.position);
         Player.Run("wait 0.1");
-        Assert.NotEqual(Player.Find<MainSession>().foodParent.GetChild(Player.Find<MainSession>().foodParent.childCount - 1).position, scout.foodCoordinates);
+        Assert.NotEqual(near.transform.position, scout.foodCoordinates);
         bool told = false;
         for (int trip = 0; trip < 12 && !told; trip++)
         {

@@ -200,7 +200,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => ReferenceEquals(c.owner, this));
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -224,7 +224,6 @@ namespace UnityEngine
             set => localPosition = parentTransform is null ? value : value - parentTransform.position;
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         public Transform Find(string path)
@@ -239,8 +238,6 @@ namespace UnityEngine
         }
 
         public void Translate(float x, float y, float z) => position += new Vector3(x, y, z);
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger = true;
         internal virtual float Reach => 0.5f;
     }
 
