@@ -21,6 +21,8 @@ public class ColonyTests
         Assert.Equal(new[] { "1", "0", "1" }, new[] { ShopCount("Black"), ShopCount("Red"), ShopCount("Gold") });
         Player.Run("wait 5");
         Assert.InRange(GameObject.Find("BarFiller").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.2f, 1f);
+        Player.Run("press Shop removeAnt Black", "wait 10");
+        Assert.InRange(Player.Find<Shop>().ShopUI.transform.Find("Grid/GameObject/Gold/Status/BarFiller").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.1f, 1f);
         Player.Run("press Shop ShowTextInfo loader");
         Assert.StartsWith("Loader\r\n- Can carry more items", Player.Text("Info"));
         Player.Run("key Escape");

@@ -26,14 +26,32 @@ public class EnemyTests
         Assert.True(Colony.WaitUntil(() => spider.health is > 0 and < 66, 10));
         Assert.True(Enemies.Bar(guardian).gameObject.activeInHierarchy);
         Assert.True(Enemies.Bar(spider).gameObject.activeInHierarchy);
+        Assert.Equal(spider.health / 66f, Enemies.Bar(spider).GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
         Assert.InRange(Vector3.Distance(guardian.transform.position, spider.transform.position), 0.9f, 2.1f);
-        var animator = spider.GetComponent<Animator>();
-        Assert.True(Colony.WaitUntil(() => animator.GetBool("isDead"), 15));
+        DiesAndLiesStill(spider, guardian);
         Assert.True(guardian.health < 113 && Enemies.Bar(guardian).GetComponent<UnityEngine.UI.Image>().fillAmount < 1);
-        Player.Run("wait 4.5");
-        Assert.True(spider != null);
         Player.Run("wait 0.6");
         Assert.True(spider == null);
+    }
+
+    [Fact]
+    public void StrongSpiderDiesOnceAndLiesStill()
+    {
+        var guardian = HatchGuardian();
+        DiesAndLiesStill(Enemies.LetOut<StrongSpider>(guardian.transform.position + new Vector3(2.5f, 0), 1), guardian);
+    }
+
+    // Once dead, the spider neither walks nor bites until it is taken away 5 s later.
+    static void DiesAndLiesStill(BasicEnemy spider, Guardian guardian)
+    {
+        var animator = spider.GetComponent<Animator>();
+        Assert.True(Colony.WaitUntil(() => animator.GetBool("isDead"), 40));
+        var at = spider.transform.position;
+        int health = guardian.health;
+        Player.Run("wait 4.5");
+        Assert.True(spider != null && animator.GetBool("isDead"));
+        Assert.Equal(at, spider.transform.position);
+        Assert.Equal(health, guardian.health);
     }
 
     [Fact]
@@ -45,6 +63,7 @@ public class EnemyTests
         var worker = Player.Find<Worker>();
         var spider = Enemies.LetOut<Spider>(worker.transform.position + new Vector3(2.5f, 0));
         Assert.True(Colony.WaitUntil(() => worker.health is > 0 and < 34, 10));
+        Assert.Equal(worker.health / 34f, Enemies.Bar(worker).GetComponent<UnityEngine.UI.Image>().fillAmount, 3);
         Assert.True(spider.health < 66);
         Assert.True(Colony.WaitUntil(() => worker == null, 30));
         Assert.Equal("0", Player.Text("AntCount"));

@@ -47,6 +47,9 @@ public class StartTests
         Assert.True(food.Length >= 8);
         Assert.All(food, f => Assert.InRange(f.transform.position.x, tilemap.origin.x, tilemap.origin.x + tilemap.size.x));
         Assert.All(food, f => Assert.InRange(f.transform.position.y, tilemap.origin.y, tilemap.origin.y + tilemap.size.y));
+        for (int i = food.Length; i <= 80; i++) Colony.DropFood(new Vector3(i - 40, 20));
+        Player.Run("wait 240");
+        Assert.InRange(Player.Count<Food>() - 81, 0, 3);
     }
 
     [Fact]

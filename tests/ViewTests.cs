@@ -35,7 +35,7 @@ public class ViewTests
     }
 
     [Fact]
-    public void MinimapGoesOffAndOnAndStaysInsideTheSurface()
+    public void MinimapGoesOffAndOnPansAndStaysInsideTheSurface()
     {
         Player.NewGame();
         Player.Run("press GameLogic MinimapSwitcher false");
@@ -43,6 +43,10 @@ public class ViewTests
         Player.Run("press GameLogic MinimapSwitcher true", "wait 0.1");
         Assert.True(Player.Shown("MiniCamera") && Player.Shown("MiniMap"));
         var mini = GameObject.Find("MiniCamera").transform.position;
+        Player.Run("drag 20 -10");
+        Assert.Equal(mini + new Vector3(-2, 1), GameObject.Find("MiniCamera").transform.position);
+        Player.Run("drag -100000 -100000");
+        mini = GameObject.Find("MiniCamera").transform.position;
         var tilemap = Player.Find<MainSession>().tilemap;
         Assert.InRange(mini.x, tilemap.origin.x, tilemap.origin.x + tilemap.size.x);
         Assert.InRange(mini.y, tilemap.origin.y, tilemap.origin.y + tilemap.size.y);

@@ -14,7 +14,7 @@ public struct WorkerSaver
     {
         pos = new Vector3(Mathf.Round(position.x), Mathf.Round(position.y), position.z);
         rot = rotation;
-        foodC = new Vector3(Mathf.Round(foodCoordinates.x), Mathf.Round(foodCoordinates.y), position.z);
+        foodC = new Vector3(Mathf.Round(foodCoordinates.x), Mathf.Round(foodCoordinates.y), foodCoordinates.z);
         isUnd = isUndeground;
         this.health = health;
         this.food = food;

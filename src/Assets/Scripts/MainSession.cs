@@ -62,16 +62,16 @@ public class MainSession : MonoBehaviour
     IEnumerator GenerateFoodByTilemap()
     {
         float minimalValue = 2f;
-        if(CountFood() > 40 && CountFood() <80)
-            minimalValue = 5f;
-        else if(CountFood() > 80)
-            minimalValue = 20;
-        else
-            minimalValue = 2f;
         float time = 0f;
         float posibility = 1;
         while(true)
         {
+            if(CountFood() > 40 && CountFood() <80)
+                minimalValue = 5f;
+            else if(CountFood() > 80)
+                minimalValue = 20;
+            else
+                minimalValue = 2f;
             var minX = tilemap.origin.x;
             var maxX = tilemap.origin.x + tilemap.size.x;
             var minY = tilemap.origin.y;

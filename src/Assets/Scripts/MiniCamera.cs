@@ -99,6 +99,7 @@ public class MiniCamera : MonoBehaviour
 
     void Update()
     {
+        TouchInteraction();
         Vector3 pos = transform.position;
         if (isUnderWorld)
         {

@@ -32,7 +32,10 @@ public class Shop : MonoBehaviour
         {
             orderList.Add(GetAnt(item));
         }
-        requiredFood = orderList[0].requiredFood;
+        if (orderList.Count != 0)
+        {
+            requiredFood = orderList[0].requiredFood;
+        }
     }
 
     public int getCurrentFood()
@@ -79,6 +82,11 @@ public class Shop : MonoBehaviour
             if (orderList.Count != 0)
             {
                 orderList.RemoveAt(orderList.Count - 1);
+                if (orderList.Count == 0)
+                {
+                    currentFood = 0;
+                    requiredFood = 0;
+                }
             }
             RecountOrder();
         }
@@ -176,7 +184,7 @@ public class Shop : MonoBehaviour
                 if (i == 0)
                 {
                     currentFood = 0;
-                    requiredFood = 0;
+                    requiredFood = orderList.Count != 0 ? orderList[0].requiredFood : 0;
                 }
                 setUIinformation();
                 return;

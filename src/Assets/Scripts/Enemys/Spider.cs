@@ -49,7 +49,7 @@ public class Spider : BasicEnemy
 
     private void Think()
     {
-        if (!isInCoroutine)
+        if (!isInCoroutine && !isDead)
         {
             if (weather.isRainig) HideFromRain();
             else if (isBatling)
@@ -235,6 +235,8 @@ public class Spider : BasicEnemy
     {
         if (!animator.GetBool("isDead"))
         {
+            isDead = true;
+            StopAllCoroutines();
             Destroy(healthBarKeeper, 5f);
             animator.SetBool("isWalking", false);
             animator.SetBool("isStaying", false);

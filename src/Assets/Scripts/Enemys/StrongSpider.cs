@@ -47,7 +47,7 @@ public class StrongSpider : BasicEnemy
 
     private void Think()
     {
-        if (!isInCoroutine)
+        if (!isInCoroutine && !isDead)
         {
             if (weather.isRainig) HideFromRain();
             else if (isBatling)
@@ -238,6 +238,8 @@ public class StrongSpider : BasicEnemy
     {
         if (!animator.GetBool("isDead"))
         {
+            isDead = true;
+            StopAllCoroutines();
             Destroy(healthBarKeeper, 5f);
             animator.SetBool("isWalking", false);
             animator.SetBool("isStaying", false);

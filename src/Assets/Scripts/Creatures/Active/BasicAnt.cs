@@ -156,7 +156,7 @@ public class BasicAnt : BasicCreature
 
         var mesh = textPopUp.GetComponentInChildren<TextMesh>();
         mesh.text = damage.ToString();
-        healthBarKeeper.GetComponentInChildren<HealthBar>().HpChanged(100 / (initHealth / damage));
+        healthBarKeeper.GetComponentInChildren<HealthBar>().HpChanged(100f * damage / initHealth);
     }
 
 }

@@ -79,6 +79,7 @@ public class BasicCreature : MonoBehaviour
         {
             if (interrupt)
             {
+                isInCoroutine = false;
                 yield break;
             }
             if(!isWaitFor)

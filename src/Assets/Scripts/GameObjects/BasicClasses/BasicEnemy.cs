@@ -68,7 +68,7 @@ public class BasicEnemy : BasicCreature
         Vector3 position = (new Vector3(transform.position.x + UnityEngine.Random.Range(-0.35f, 0.35f), transform.position.y + UnityEngine.Random.Range(-0.35f, 0.35f), transform.position.z));
         var damageText = Instantiate(floatingText, position, Quaternion.identity, transform.parent);
         damageText.GetComponentInChildren<TextMesh>().text = damage.ToString();
-        healthBarKeeper.GetComponentInChildren<HealthBar>().HpChanged(100f / (initHealth / damage));
+        healthBarKeeper.GetComponentInChildren<HealthBar>().HpChanged(100f * damage / initHealth);
     }
     private Vector3 getNearestPosition(int position, GameObject enemy)
     {
