@@ -24,45 +24,52 @@ public class Host
     {
         var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return !Engine.quit;
-        switch (words[0])
+        try
         {
-            case "wait":
-                for (int i = (int)Math.Round(Number(words[1]) / Time.frame); i > 0 && !Engine.quit; i--) Engine.RunFrame();
-                break;
-            case "press":
-                Press(words[1], words[2], words.Length > 3 ? words[3] : null);
-                break;
-            case "click":
-                var target = GameObject.Find(words[1]);
-                if (target && target.GetComponent<Collider2D>() is Collider2D c && c.enabled) Engine.SendMessage(target, "OnMouseUp");
-                else Console.WriteLine("nothing to click: " + words[1]);
-                break;
-            case "key":
-                Input.PressKey(Enum.Parse<KeyCode>(words[1]));
-                Engine.RunFrame();
-                break;
-            case "drag":
-                Input.SetTouches(new Touch { position = new Vector2(640, 360), deltaPosition = new Vector2(Number(words[1]), Number(words[2])) });
-                Engine.RunFrame();
-                break;
-            case "pinch":
-                float d = Number(words[1]) / 2;
-                Input.SetTouches(new Touch { position = new Vector2(40 - d, 360), deltaPosition = new Vector2(-d, 0) },
-                                 new Touch { position = new Vector2(1240 + d, 360), deltaPosition = new Vector2(d, 0) });
-                Engine.RunFrame();
-                break;
-            case "pause":
-                Engine.SendToAll("OnApplicationPause", true);
-                break;
-            case "screen":
-                Console.Write(Screen());
-                break;
-            case "quit":
-                Engine.quit = true;
-                break;
-            default:
-                Console.WriteLine("unknown command: " + line);
-                break;
+            switch (words[0])
+            {
+                case "wait":
+                    for (int i = (int)Math.Round(Number(words[1]) / Time.frame); i > 0 && !Engine.quit; i--) Engine.RunFrame();
+                    break;
+                case "press":
+                    Press(words[1], words[2], words.Length > 3 ? words[3] : null);
+                    break;
+                case "click":
+                    var target = GameObject.Find(words[1]);
+                    if (target && target.GetComponent<Collider2D>() is Collider2D c && c.enabled) Engine.SendMessage(target, "OnMouseUp");
+                    else Console.WriteLine("nothing to click: " + words[1]);
+                    break;
+                case "key":
+                    Input.PressKey(Enum.Parse<KeyCode>(words[1]));
+                    Engine.RunFrame();
+                    break;
+                case "drag":
+                    Input.SetTouches(new Touch { position = new Vector2(640, 360), deltaPosition = new Vector2(Number(words[1]), Number(words[2])) });
+                    Engine.RunFrame();
+                    break;
+                case "pinch":
+                    float d = Number(words[1]) / 2;
+                    Input.SetTouches(new Touch { position = new Vector2(40 - d, 360), deltaPosition = new Vector2(-d, 0) },
+                                     new Touch { position = new Vector2(1240 + d, 360), deltaPosition = new Vector2(d, 0) });
+                    Engine.RunFrame();
+                    break;
+                case "pause":
+                    Engine.SendToAll("OnApplicationPause", true);
+                    break;
+                case "screen":
+                    Console.Write(Screen());
+                    break;
+                case "quit":
+                    Engine.quit = true;
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + line);
+                    break;
+            }
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException || e is ArgumentException)
+        {
+            Console.WriteLine("incomplete or wrong command: " + line);
         }
         return !Engine.quit;
     }
