@@ -175,10 +175,10 @@ public class MainSession : MonoBehaviour
     {
         Debug.Log(message);
         messageKeeper.SetActive(true);
-        StartCoroutine(govnocod(message, delay));
+        StartCoroutine(DisplayMessage(message, delay));
     }
 
-    IEnumerator govnocod(string message, float delay)
+    IEnumerator DisplayMessage(string message, float delay)
     {
         yield return new WaitForSecondsRealtime(delay);
         messageKeeper.GetComponentInChildren<Text>().text = message;

@@ -77,19 +77,19 @@ public class MiniCamera : MonoBehaviour
                     pointer_y = Input.touches[0].deltaPosition.y;
                 }
                 transform.Translate(-pointer_x * 0.1f, -pointer_y * 0.1f, 0);
-                Vector3 posK = transform.position;
+                Vector3 position = transform.position;
                 if (isUnderWorld)
                 {
-                    posK.x = Mathf.Clamp(transform.position.x, Under_minX, Under_maxX);
-                    posK.y = Mathf.Clamp(transform.position.y, Under_minY, Under_maxY);
+                    position.x = Mathf.Clamp(transform.position.x, Under_minX, Under_maxX);
+                    position.y = Mathf.Clamp(transform.position.y, Under_minY, Under_maxY);
                 }
                 else
                 {
-                    posK.x = Mathf.Clamp(transform.position.x, minX, maxX);
-                    posK.y = Mathf.Clamp(transform.position.y, minY, maxY);
+                    position.x = Mathf.Clamp(transform.position.x, minX, maxX);
+                    position.y = Mathf.Clamp(transform.position.y, minY, maxY);
                 }
 
-                transform.position = posK;
+                transform.position = position;
 
                 Debug.Log(pointer_x + " " + pointer_y);
             }
