@@ -148,14 +148,14 @@ public class MainSession : MonoBehaviour
         while (ElapsedTime < duration)
         {
             ElapsedTime += Time.deltaTime;
-            image.color = (Color)Color32.Lerp(from, to, ElapsedTime/ duration);
+            image.color = Color32.Lerp(from, to, ElapsedTime/ duration);
             yield return null;
         }
         ElapsedTime = 0f;
         while (ElapsedTime < duration)
         {
             ElapsedTime += Time.deltaTime;
-            image.color = (Color)Color32.Lerp(to, from, ElapsedTime / duration);
+            image.color = Color32.Lerp(to, from, ElapsedTime / duration);
             yield return null;
         }
         isUnderAttack = false;

@@ -153,7 +153,7 @@ public class Shop : MonoBehaviour
             }
             if (requiredFood != 0)
             {
-                ShopUI.transform.Find("Grid/GameObject/" + requiredAnt + "/Status/BarFiller").GetComponent<Image>().fillAmount = (float)currentFood / requiredFood;
+                ShopUI.transform.Find("Grid/GameObject/" + requiredAnt + "/Status/BarFiller").GetComponent<Image>().fillAmount = currentFood / requiredFood;
             }
             else
             {

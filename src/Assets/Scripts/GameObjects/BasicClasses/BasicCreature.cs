@@ -85,7 +85,7 @@ public class BasicCreature : MonoBehaviour
             if(!isWaitFor)
             {
                 transform.localPosition = new Vector3(0, 0, 0);
-                Vector2 nextPosition = Vector2.MoveTowards(transform.parent.position, coordinates, (float)moveSpeed * 4 * Time.deltaTime);
+                Vector2 nextPosition = Vector2.MoveTowards(transform.parent.position, coordinates, moveSpeed * 4 * Time.deltaTime);
                 transform.parent.position = new Vector3(nextPosition.x, nextPosition.y, transform.parent.position.z);
                 yield return new WaitForSeconds(moveSpeed * Time.deltaTime);
             }
