@@ -367,8 +367,7 @@ public class MainSession : MonoBehaviour
         {
             jsonSave.AddAntOrder(ant);
         }
-        string nojson = JsonUtility.ToJson(jsonSave);
-        Debug.Log(nojson);
+        Debug.Log(JsonUtility.ToJson(jsonSave));
         string json = JsonUtility.ToJson(jsonSave, true);
         PlayerPrefs.SetString("json", json);
         PlayerPrefs.Save();   

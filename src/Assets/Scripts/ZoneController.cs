@@ -23,11 +23,9 @@ public class ZoneController : MonoBehaviour
 
     private void NotifyGuardian(GameObject enemy)
     {
-        Guardian[] fooObjects;
-        fooObjects = FindObjectsOfType<Guardian>();
-        foreach (var item in fooObjects)
+        foreach (var guardian in FindObjectsOfType<Guardian>())
         {
-            item.GetInfoAboutThreat(enemy);
+            guardian.GetInfoAboutThreat(enemy);
         }
     }
 }

@@ -136,8 +136,7 @@ public class StrongSpider : BasicEnemy
 
         if (Vector3.Distance(homePosition, transform.position) < maxRouteLength)
         {
-            int tmp = (int)(Random.Range(0.4f, 0.9f) * 10);
-            steps = tmp;
+            steps = (int)(Random.Range(0.4f, 0.9f) * 10);
             generateDirection();
             Moving();
         }

@@ -83,7 +83,7 @@ public class Environment : MonoBehaviour {
         if(Random.Range(0, 100) < percentage)
         {
             AddCrab();
-            GameObject crabObject = Instantiate(crab, new Vector3(66, Random.Range(-6f, 6f), -4), Quaternion.identity, transform);
+            Instantiate(crab, new Vector3(66, Random.Range(-6f, 6f), -4), Quaternion.identity, transform);
             
         }
     }

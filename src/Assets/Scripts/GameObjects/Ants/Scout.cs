@@ -184,8 +184,7 @@ public class Scout : BasicAnt
         {
             if (Vector3.Distance(anthillEnter, transform.parent.position) < maxRouteLengthModifier * mainSession.maxDistanceLength)
             {
-                int nextStep = (int)(Random.Range(0.4f, 0.9f) * 10);
-                steps = nextStep;
+                steps = (int)(Random.Range(0.4f, 0.9f) * 10);
                 generateDirection();
                 StartCoroutine(Moving());
             }

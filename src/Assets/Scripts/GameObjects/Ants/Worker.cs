@@ -230,8 +230,7 @@ public class Worker : BasicAnt, IFightable
 
             if (Vector3.Distance(anthillEnter, transform.parent.position) < maxRouteLengthModifier * mainSession.maxDistanceLength)
             {
-                int nextStep = (int)(UnityEngine.Random.Range(0.4f, 0.9f) * 10);
-                steps = nextStep;
+                steps = (int)(UnityEngine.Random.Range(0.4f, 0.9f) * 10);
                 generateDirection();
                 StartCoroutine(Moving());
             }

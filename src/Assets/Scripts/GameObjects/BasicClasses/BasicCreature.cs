@@ -22,8 +22,7 @@ public class BasicCreature : MonoBehaviour
         int angle = -1;
         if (isFirstStep)
         {
-            int Dir = UnityEngine.Random.Range(0, 8);
-            currentDirection = (Directions)Dir;
+            currentDirection = (Directions)UnityEngine.Random.Range(0, 8);
             isFirstStep = false;
         }
 
