@@ -243,7 +243,7 @@ public class MainSession : MonoBehaviour
             float probability = ants / 10;
             distance = Mathf.Clamp(probability + distance, 0f, 1f) * 55;
             int angle = Random.Range(0, 360);
-            Vector3 location = new Vector3(distance * Mathf.Cos(0.01745329252f * angle), distance * Mathf.Sin(0.01745329252f * angle), -2); //1 unity unit = 1 meter
+            Vector3 location = new Vector3(distance * Mathf.Cos(Mathf.Deg2Rad * angle), distance * Mathf.Sin(Mathf.Deg2Rad * angle), -2); //1 unity unit = 1 meter
             float time = Random.Range(30f, 40f);
             Instantiate(foodList[Random.Range(0, 2)], location, Quaternion.identity, foodParent);
             AddApple();
